@@ -492,7 +492,7 @@ namespace RALLATO.RENBELIA {
 		{
 			s_log.Trace("Starting Get New Orders");
 			int Skipped = 0;
-			System.Data.DataTable oData = GetDT(OrderQuery);
+			System.Data.DataTable oData = GetDT(FormatMainQuery(OrderQuery));
 
 			if (oData != null)
 			{
