@@ -97,7 +97,7 @@ namespace RALLATO.RENBELIA {
 			if (int.TryParse(ConfigurationManager.AppSettings["StopTime"], out iTmp)) _iEnd = iTmp; else s_log.Error("StopTime parameter was supplied but was invalid: {0}", ConfigurationManager.AppSettings["StopTime"]);
 			if (!_iStart.HasValue || !_iEnd.HasValue) s_log.Warn("The Start and Stop time was not specified so the service will run continuously");
 
-			if (!int.TryParse(ConfigurationManager.AppSettings["Interval"], out _Interval)) s_log.Error("Interval parameter missing: using {0}", _Interval);
+			if (int.TryParse(ConfigurationManager.AppSettings["Interval"], out iTmp)) _Interval = iTmp; else s_log.Error("Interval parameter missing: using {0}", _Interval);
 			// Values below 10000 are taken as seconds and converted to milliseconds. For example,
 			// 30 becomes 30000. A value of 10000 or more is used as milliseconds as it stands.
 			if (_Interval < 10000)
@@ -694,9 +694,9 @@ namespace RALLATO.RENBELIA {
 
 			foreach (string file in files)
 			{
-				// Only files whose names start with hash_, in any letter case, are candidates for
+				// Only files whose names start with hash-, in any letter case, are candidates for
 				// deletion.
-				if (Path.GetFileName(file).ToLower().StartsWith("hash_"))
+				if (Path.GetFileName(file).ToLower().StartsWith("hash-"))
 				{
 					// The file's age is measured from its last write. With the default of 30, a
 					// file last written 31 days ago is deleted, and one written 29 days ago is
