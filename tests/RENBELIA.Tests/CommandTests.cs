@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using Xunit;
 
 namespace RENBELIA.Tests
@@ -12,8 +11,7 @@ namespace RENBELIA.Tests
         {
             using (Install install = new Install())
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(install.HashFile(DateTime.Today)));
-                File.WriteAllText(install.HashFile(DateTime.Today), "INV1001\nINV1002\n");
+                install.WriteHashFile(DateTime.Today, "INV1001", "INV1002");
                 install.StartImportService();
                 var (exitCode, output) = install.Run("/force \"SELECT * FROM SO WHERE SO_STORE_CD IN (@STORELIST@)\"");
                 Assert.Equal(0, exitCode);

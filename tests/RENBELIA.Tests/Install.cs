@@ -45,6 +45,14 @@ namespace RENBELIA.Tests
         }
 
         public string HashFile(DateTime day) => Path.Combine(Dir, "hash", $"Hash-{day:yyyyMMdd}.txt");
+
+        /// <summary>A hash file of that day holding these invoices, as HashManager writes it</summary>
+        public string WriteHashFile(DateTime day, params string[] invoices)
+        {
+            Directory.CreateDirectory(Path.Combine(Dir, "hash"));
+            File.WriteAllLines(HashFile(day), invoices);
+            return HashFile(day);
+        }
         public string[] Imported => ReadLines("imported.txt");
         public string Log => File.Exists(Path.Combine(Dir, "RENBELIA.log")) ? File.ReadAllText(Path.Combine(Dir, "RENBELIA.log")) : "";
         public static int Count(string text, string value) => text.Split(new[] { value }, StringSplitOptions.None).Length - 1;

@@ -13,9 +13,7 @@ namespace RENBELIA.Tests
         {
             using (Install install = new Install())
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(install.HashFile(DateTime.Today)));
-                string old = install.HashFile(DateTime.Today.AddDays(-40));
-                File.WriteAllText(old, "INV0001\n");
+                string old = install.WriteHashFile(DateTime.Today.AddDays(-40), "INV0001");
                 File.SetLastWriteTime(old, DateTime.Now.AddDays(-40));
                 install.StartImportService();
                 install.StartService();
