@@ -16,13 +16,13 @@ namespace LorvaBex
             RegistryKey HKLM = Registry.LocalMachine.OpenSubKey("Software");
             if (HKLM != null)
             {
-                HKLM = HKLM.OpenSubKey("ODBC");
+                using (RegistryKey Parent = HKLM) HKLM = Parent.OpenSubKey("ODBC");
                 if (HKLM != null)
                 {
-                    HKLM = HKLM.OpenSubKey("ODBCINST.INI");
+                    using (RegistryKey Parent = HKLM) HKLM = Parent.OpenSubKey("ODBCINST.INI");
                     if (HKLM != null)
                     {
-                        HKLM = HKLM.OpenSubKey("ODBC Drivers");
+                        using (RegistryKey Parent = HKLM) HKLM = Parent.OpenSubKey("ODBC Drivers");
                         if (HKLM != null)
                         {
                             // Only the value names are taken; each name is a driver name, in the
@@ -56,13 +56,13 @@ namespace LorvaBex
             RegistryKey Key = PrimaryKey.OpenSubKey("Software");
             if (Key != null)
             {
-                Key = Key.OpenSubKey("ODBC");
+                using (RegistryKey Parent = Key) Key = Parent.OpenSubKey("ODBC");
                 if (Key != null)
                 {
-                    Key = Key.OpenSubKey("ODBC.INI");
+                    using (RegistryKey Parent = Key) Key = Parent.OpenSubKey("ODBC.INI");
                     if (Key != null)
                     {
-                        Key = Key.OpenSubKey("ODBC Data Sources");
+                        using (RegistryKey Parent = Key) Key = Parent.OpenSubKey("ODBC Data Sources");
                         if (Key != null)
                         {
                             // Each value name is a DSN name; the value data is not read.

@@ -75,8 +75,12 @@ namespace RENBELIA.Tests
             WaitFor(() => { try { new TcpClient("127.0.0.1", new Uri(Url).Port).Close(); return true; } catch (SocketException) { return false; } });
         }
 
-        /// <summary>As the README starts it: mono-service with a lock file</summary>
-        public void StartService() => Assert.True(Exec("mono-service", $"-l:service.lock -d:{Dir} {Dir}/RENBELIA.exe").WaitForExit(30000));
+        /// <summary>As the README starts it: mono-service with a lock file; given a time, its clock runs on from there (libfaketime)</summary>
+        public void StartService(DateTime? clock = null)
+        {
+            var fakeClock = new[] { ("LD_PRELOAD", "/usr/$LIB/faketime/libfaketime.so.1"), ("FAKETIME", $"{(clock - DateTime.Now)?.TotalSeconds:+0;-0}") };
+            Assert.True(Exec("mono-service", $"-l:service.lock -d:{Dir} {Dir}/RENBELIA.exe", clock.HasValue ? fakeClock : new (string, string)[0]).WaitForExit(30000));
+        }
 
         public void StopService()
         {
@@ -91,10 +95,15 @@ namespace RENBELIA.Tests
                 Assert.True(DateTime.Now < end, "timed out");
         }
 
-        Process Exec(string program, string args) => Process.Start(new ProcessStartInfo(program, args)
+        Process Exec(string program, string args, params (string Name, string Value)[] environment)
         {
-            WorkingDirectory = Dir, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
-        });
+            ProcessStartInfo start = new ProcessStartInfo(program, args)
+            {
+                WorkingDirectory = Dir, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
+            };
+            foreach (var (name, value) in environment) start.Environment[name] = value;
+            return Process.Start(start);
+        }
 
         public void Dispose()
         {

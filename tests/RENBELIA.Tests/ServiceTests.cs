@@ -30,6 +30,23 @@ namespace RENBELIA.Tests
         }
 
         [Fact]
+        public void AnOrderDueJustAfterMidnightIsSentOnceAndHashedUnderItsDay()
+        {
+            // Started seconds before the day of INV0900 (yesterday's order), so the first ticks find nothing
+            DateTime day = DateTime.Today.AddDays(-1);
+            using (Install install = new Install())
+            {
+                install.StartImportService();
+                install.StartService(day.AddSeconds(-4));
+                Install.WaitFor(() => install.Log.Contains("1 already existed, 0 were new"));
+                install.StopService();
+                Assert.Single(install.Imported, line => line.Contains("Invoice_ID=INV0900\t"));
+                Assert.Equal(new[] { "INV0900" }, install.ReadLines(install.HashFile(day)));
+                Assert.False(File.Exists(install.HashFile(day.AddDays(-1))));
+            }
+        }
+
+        [Fact]
         public void PostsNothingOutsideItsHours()
         {
             int hour = (DateTime.Now.Hour + 2) % 24;

@@ -38,6 +38,7 @@ namespace RALLATO.RENBELIA {
 		private string sXmlCopyDirectory;
 		private string sXmlCopyFile;
 		private bool bPersistConnection;
+		private bool bStopped = false;
 		
 		private string sSystemType = "";
 		private System.Collections.Generic.Dictionary<string, string> sStores = new System.Collections.Generic.Dictionary<string, string>();
@@ -68,6 +69,7 @@ namespace RALLATO.RENBELIA {
         public void Start()
         {
             s_log.Debug("ExportClass.Start() called");
+            bStopped = false;
             InitializeMemberVariables();
             InitTimer();
         }
@@ -76,6 +78,7 @@ namespace RALLATO.RENBELIA {
         public void Stop()
         {
             s_log.Debug("ExportClass.Stop() called");
+            bStopped = true;
             _Timer.Stop();
         }
 
@@ -272,7 +275,7 @@ namespace RALLATO.RENBELIA {
         public void Dispose()
         {
             s_log.Trace("Disposing ExportClass");
-            if (_DBO.State == System.Data.ConnectionState.Open)
+            if (_DBO != null && _DBO.State == System.Data.ConnectionState.Open)
             {
                 _DBO.CloseDatabase();
                 s_log.Info("Closed open DB connection");
@@ -442,8 +445,8 @@ namespace RALLATO.RENBELIA {
 		{
 			s_log.Trace("Timer elapsed, stopping timer");
 			// The timer is stopped while a run is in progress so a slow database or web service
-			// call cannot overlap the next tick; it is restarted at the end, so the interval
-			// counts from the end of one run to the start of the next.
+			// call cannot overlap the next tick; it is restarted at the end unless Stop was called
+			// meanwhile, so the interval counts from the end of one run to the start of the next.
 			_Timer.Stop();
 
 			try
@@ -460,7 +463,7 @@ namespace RALLATO.RENBELIA {
 					// processed.
 					if (_iStart.Value > _iCurrent || _iCurrent > _iEnd.Value)
 					{
-						_Timer.Start();
+						if (!bStopped) _Timer.Start();
 						s_log.Trace("Outside of processing window");
 						return;
 					}
@@ -480,8 +483,8 @@ namespace RALLATO.RENBELIA {
 				s_log.Error("Timer_Elapsed Error: {0}", ex.Message);
 			}
 			// Reached after both success and failure, so one failed run never stops the service
-			// from ticking again.
-			_Timer.Start();
+			// from ticking again; only Stop does.
+			if (!bStopped) _Timer.Start();
 			s_log.Trace("Finished timer run, started timer");
 		}
 

@@ -84,7 +84,7 @@ namespace RALLATO.RENBELIA
             bool b = false;
             // Reloads when the list is empty or the date has changed; an empty day file therefore
             // gets reread on every call.
-            if (this.Count == 0 || !IsCurDThash())
+            if (!IsCurDThash() || this.Count == 0)
             {
                 //Load the hash
                 this.Clear();

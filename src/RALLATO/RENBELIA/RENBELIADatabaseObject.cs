@@ -83,6 +83,7 @@ namespace RALLATO.RENBELIA
             // Makes at most two attempts; the second closes and reopens the connection before
             // querying again.
             int i = 0;
+            Exception lastError = null;
             while (i < 2)
             {
                 i++;
@@ -122,13 +123,14 @@ namespace RALLATO.RENBELIA
                 }
                 catch (Exception e)
                 {
-                    // The failure is only logged at debug level, so the first error is not
-                    // rethrown.
+                    // Each failure is logged at debug level; the last one is the cause of the
+                    // exception thrown after both attempts.
+                    lastError = e;
                     s_log.Debug("Failed Execution of DB query - {1}: {0}", Qry, e.Message);
                 }
             }
-            // Reached only after both attempts fail, although the message says three.
-            throw new Exception("Failed DB execution three times");
+            // Reached only after both attempts fail.
+            throw new Exception("Failed DB execution twice: " + lastError.Message, lastError);
         }
     }
 } 
