@@ -27,9 +27,9 @@ namespace LorvaBex
                         {
                             // Only the value names are taken; each name is a driver name, in the
                             // order the registry returns them.
-                            foreach (string DSN in HKLM.GetValueNames())
+                            foreach (string Driver in HKLM.GetValueNames())
                             {
-                                Drivers.Add(DSN);
+                                Drivers.Add(Driver);
                             }
                         }
 

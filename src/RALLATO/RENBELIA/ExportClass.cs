@@ -41,8 +41,8 @@ namespace RALLATO.RENBELIA {
 		private bool bStopped = false;
 		
 		private string sSystemType = "";
-		private System.Collections.Generic.Dictionary<string, string> sStores = new System.Collections.Generic.Dictionary<string, string>();
-		private int    sDealerID = 0;
+		private System.Collections.Generic.Dictionary<string, string> oStores = new System.Collections.Generic.Dictionary<string, string>();
+		private int    iDealerID = 0;
 		private string sCompany = "";
 		private string sUseStoreQuotes = "";
 		private string cnString = "";
@@ -122,7 +122,7 @@ namespace RALLATO.RENBELIA {
 
 			LoadLegacyStores();
 
-			if (!int.TryParse(ConfigurationManager.AppSettings["DealerID"], out sDealerID)) throw new ArgumentException("DealerID parameter cannot be null");
+			if (!int.TryParse(ConfigurationManager.AppSettings["DealerID"], out iDealerID)) throw new ArgumentException("DealerID parameter cannot be null");
 
 			try
 			{
@@ -293,14 +293,14 @@ namespace RALLATO.RENBELIA {
 				// StoreList is a comma-separated list of store codes. Each code's value is read
 				// from the setting "Store" followed by that code.
 				string sStoreListValue = ConfigurationManager.AppSettings["StoreList"];
-				string[] sSplitter = sStoreListValue.Split(',');
-				foreach (string sStore in sSplitter)
+				string[] sStoreCodes = sStoreListValue.Split(',');
+				foreach (string sStore in sStoreCodes)
 				{
 					try
 					{
 						// A code that appears twice makes Add throw. The duplicate is logged and
 						// the first value is kept.
-						sStores.Add(sStore, ConfigurationManager.AppSettings["Store" + sStore]);
+						oStores.Add(sStore, ConfigurationManager.AppSettings["Store" + sStore]);
 					}
 					catch
 					{
@@ -320,7 +320,7 @@ namespace RALLATO.RENBELIA {
 			try
 			{
 				int intStoreCount = 0;
-				foreach (KeyValuePair<string, string> Store in sStores)
+				foreach (KeyValuePair<string, string> Store in oStores)
 				{
 					// Stores are renumbered from 0 in dictionary order in the form "code, value".
 					ConfigurationManager.AppSettings["Store" + intStoreCount] = string.Format("{0}, {1}", Store.Key, Store.Value);
@@ -337,8 +337,8 @@ namespace RALLATO.RENBELIA {
 			try
 			{
 				string sStoreListValue = ConfigurationManager.AppSettings["StoreList"];
-				string[] sSplitter = sStoreListValue.Split(",".ToCharArray());
-				foreach (string sStore in sSplitter)
+				string[] sStoreCodes = sStoreListValue.Split(",".ToCharArray());
+				foreach (string sStore in sStoreCodes)
 				{
 					ConfigurationManager.AppSettings.Remove("Store" + sStore);
 				}
@@ -381,7 +381,7 @@ namespace RALLATO.RENBELIA {
             //Format the Store List
             string sStoreList = "";
             int Count = 0;
-            foreach (KeyValuePair<string, string> store in sStores)
+            foreach (KeyValuePair<string, string> store in oStores)
             {
                 string sStore = store.Key;
                 // Quoting is turned off only when the setting contains FALSE. For example, stores
@@ -451,7 +451,7 @@ namespace RALLATO.RENBELIA {
 
 			try
 			{
-				int _iCurrent = System.DateTime.Now.Hour;
+				int iCurrent = System.DateTime.Now.Hour;
 
 				// If either bound is missing, the hour check is skipped and the job runs on every
 				// tick.
@@ -461,7 +461,7 @@ namespace RALLATO.RENBELIA {
 					// runs happen from 08:00 to 17:59. If StartTime is greater than StopTime, for
 					// example 22 and 6, every hour fails one of the two tests and nothing is ever
 					// processed.
-					if (_iStart.Value > _iCurrent || _iCurrent > _iEnd.Value)
+					if (_iStart.Value > iCurrent || iCurrent > _iEnd.Value)
 					{
 						if (!bStopped) _Timer.Start();
 						s_log.Trace("Outside of processing window");
@@ -593,10 +593,10 @@ namespace RALLATO.RENBELIA {
 		public int TestSubQuery(string RecID, string FieldName)
 		{
 			InitializeMemberVariables();
-			System.Data.DataRow T = GetSubQuery(RecID);
-			s_log.Trace("Data Returned for Field {0}: {1}", FieldName, T[FieldName]);
+			System.Data.DataRow Row = GetSubQuery(RecID);
+			s_log.Trace("Data Returned for Field {0}: {1}", FieldName, Row[FieldName]);
 
-			return GetFieldInt(T, FieldName, 0);
+			return GetFieldInt(Row, FieldName, 0);
 		}
 
         #endregion Database
@@ -653,12 +653,12 @@ namespace RALLATO.RENBELIA {
             {
                 // The store code must be a key loaded from the settings. An unknown code throws
                 // KeyNotFoundException, so the post fails and the invoice stays out of the hash.
-                string Stock = sStores[GetFieldString(oRow, "SO_STORE_CD")].ToString();
-                string Address1 = GetFieldString(oRow, "ADDR2");
+                string Showroom = oStores[GetFieldString(oRow, "SO_STORE_CD")].ToString();
+                string Address = GetFieldString(oRow, "ADDR2");
                 // ADDR2 is appended after ADDR1 only when it has content. For example, "1 Main St"
                 // and "Unit 4" become "1 Main St Unit 4".
-                if (!string.IsNullOrWhiteSpace(Address1)) Address1 = GetFieldString(oRow, "ADDR1") + " " + Address1;
-                else Address1 = GetFieldString(oRow, "ADDR1");
+                if (!string.IsNullOrWhiteSpace(Address)) Address = GetFieldString(oRow, "ADDR1") + " " + Address;
+                else Address = GetFieldString(oRow, "ADDR1");
                 string RecNo = GetFieldString(oRow, "DEL_DOC_NUM");
 
                 //Transfer to WebService Class(s)
@@ -667,10 +667,10 @@ namespace RALLATO.RENBELIA {
                 // money with two decimals.
                 s_log.Trace("Qty: {0} / Unit_Prc: {1}", GetFieldInt(SubQuery, "QTY", 0), GetFieldInt(SubQuery, "UNIT_PRC", 0));
                 
-                oRallatoImport.InsertData(sDealerID.ToString(), Stock, GetFieldString(oRow, "LAST_NAME"), GetFieldString(oRow, "FIRST_NAME"),
+                oRallatoImport.InsertData(iDealerID.ToString(), Showroom, GetFieldString(oRow, "LAST_NAME"), GetFieldString(oRow, "FIRST_NAME"),
 					GetFieldString(oRow, "EMPLOYEE_ID"), GetFieldString(oRow, "HOME_PHONE"), GetFieldString(oRow, "WORK_PHONE"),
 					GetFieldString(oRow, "EXTENSION"), GetFieldString(oRow, "CELL_PHONE"),
-					Address1, GetFieldString(oRow, "CITY"), GetFieldString(oRow, "STATE"), GetFieldString(oRow, "ZIP"),
+					Address, GetFieldString(oRow, "CITY"), GetFieldString(oRow, "STATE"), GetFieldString(oRow, "ZIP"),
 					GetFieldString(oRow, "COUNTRY"), GetFieldString(oRow, "EMAIL"), sCompany,
 					GetFieldString(oRow, "BIRTHDATE"), RecNo,
 					GetFieldInt(SubQuery, "QTY", 0), 
@@ -890,7 +890,7 @@ namespace RALLATO.RENBELIA {
             s_log.Debug("GetXML()");
             s_log.Debug("GetXml(DataRow oRow)", "Sales Order Number [" + GetCleanXmlData(GetFieldString(oRow, "DEL_DOC_NUM")) + "]");
             string strInnerXML;
-			string sStock;
+			string sShowroom;
             string Qty;
 			string UnitPrice;
 			string Query = sSubQuery;
@@ -920,16 +920,16 @@ namespace RALLATO.RENBELIA {
             {
                 // A store code that is not configured gives the showroom value "Unknown" instead
                 // of an error.
-                sStock = sStores[GetCleanXmlData(GetFieldString(oRow, "SO_STORE_CD"))].ToString();
+                sShowroom = oStores[GetCleanXmlData(GetFieldString(oRow, "SO_STORE_CD"))].ToString();
             }
             catch (Exception ex)
             {
-                sStock = "Unknown";
+                sShowroom = "Unknown";
             }
 			strInnerXML = "<Table>";
 
-			strInnerXML += "<Dealer_id>" + sDealerID + "</Dealer_id>";
-			strInnerXML += "<Showroom_id>" + sStock + "</Showroom_id>";
+			strInnerXML += "<Dealer_id>" + iDealerID + "</Dealer_id>";
+			strInnerXML += "<Showroom_id>" + sShowroom + "</Showroom_id>";
 			strInnerXML += "<Cust_Id>" + GetCleanXmlData(GetFieldString(oRow, "CUST_ID")) + "</Cust_Id>";
 			strInnerXML += "<Last_name>" + GetCleanXmlData(GetFieldString(oRow, "LAST_NAME")) + "</Last_name>";
 			strInnerXML += "<First_name>" + GetCleanXmlData(GetFieldString(oRow, "FIRST_NAME")) + "</First_name>";
@@ -968,7 +968,7 @@ namespace RALLATO.RENBELIA {
                 int Sqft = 0;
                 int Warranty = 0;
                 int Amount = 0;
-                int Qty2 = 0;
+                int ItemSold = 0;
                 try
                 {
                     // Each numeric field that does not parse as an integer becomes 0. A decimal
@@ -1023,22 +1023,22 @@ namespace RALLATO.RENBELIA {
                 }
                 try
                 {
-                    Qty2 = int.Parse(Qty);
+                    ItemSold = int.Parse(Qty);
                 }
                 catch
                 {
-                    Qty2 = 0;
+                    ItemSold = 0;
                 }
                 try
                 {
-                    oRallatoImport.InsertData(sDealerID.ToString(), sStock, GetCleanXmlData(GetFieldString(oRow, "LAST_NAME")), GetCleanXmlData(GetFieldString(oRow, "FIRST_NAME")),
+                    oRallatoImport.InsertData(iDealerID.ToString(), sShowroom, GetCleanXmlData(GetFieldString(oRow, "LAST_NAME")), GetCleanXmlData(GetFieldString(oRow, "FIRST_NAME")),
 						GetCleanXmlData(GetFieldString(oRow, "EMPLOYEE_ID")), GetCleanXmlData(GetFieldString(oRow, "HOME_PHONE")), GetCleanXmlData(GetFieldString(oRow, "WORK_PHONE")),
 						GetCleanXmlData(GetFieldString(oRow, "EXTENSION")), GetCleanXmlData(GetFieldString(oRow, "CELL_PHONE")),
 						GetCleanXmlData(GetFieldString(oRow, "ADDR1")) + " " + GetCleanXmlData(GetFieldString(oRow, "ADDR2")),
 						GetCleanXmlData(GetFieldString(oRow, "CITY")), GetCleanXmlData(GetFieldString(oRow, "STATE")), GetCleanXmlData(GetFieldString(oRow, "ZIP")),
 						GetCleanXmlData(GetFieldString(oRow, "COUNTRY")), GetCleanXmlData(GetFieldString(oRow, "EMAIL")), sCompany,
 						GetCleanXmlData(GetFieldString(oRow, "BIRTHDATE")), GetCleanXmlData(GetFieldString(oRow, "DEL_DOC_NUM")),
-						Qty2, Advert, Amount, Acc, Warranty, Credit, Sqft, System.DateTime.Now);
+						ItemSold, Advert, Amount, Acc, Warranty, Credit, Sqft, System.DateTime.Now);
 				}
 				catch (Exception ex)
 				{

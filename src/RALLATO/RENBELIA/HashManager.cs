@@ -13,7 +13,7 @@ namespace RALLATO.RENBELIA
     /// </summary>
     public class HashManager : List<string>
     {
-        private NLog.Logger l = NLog.LogManager.GetCurrentClassLogger();
+        private NLog.Logger log = NLog.LogManager.GetCurrentClassLogger();
         private string hashDirectory;
         private string curFile = $"Hash-{DateTime.Now:yyyyMMdd}.txt";
 
@@ -101,7 +101,7 @@ namespace RALLATO.RENBELIA
                     }
                 }
                 else
-                    l.Debug("New hash file, does not exist at load");
+                    log.Debug("New hash file, does not exist at load");
                 b = true;
             }
             return b;
