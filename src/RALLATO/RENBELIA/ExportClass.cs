@@ -41,7 +41,7 @@ namespace RALLATO.RENBELIA {
 		private bool bStopped = false;
 		
 		private string sSystemType = "";
-		private System.Collections.Generic.Dictionary<string, string> oStores = new System.Collections.Generic.Dictionary<string, string>();
+		private Dictionary<string, string> oStores = new Dictionary<string, string>();
 		private int    iDealerID = 0;
 		private string sCompany = "";
 		private string sUseStoreQuotes = "";
@@ -156,8 +156,8 @@ namespace RALLATO.RENBELIA {
             catch(Exception ex)
             {
 				Debug.Print(ex.ToString());
-				s_log.Error("HashFile parameter missing: using {0}", Path.Combine(System.IO.Path.GetTempPath(), @"RENBELIA\"));
-                sHashFilePath = Path.Combine(System.IO.Path.GetTempPath(), @"RENBELIA\");
+				s_log.Error("HashFile parameter missing: using {0}", Path.Combine(Path.GetTempPath(), @"RENBELIA\"));
+                sHashFilePath = Path.Combine(Path.GetTempPath(), @"RENBELIA\");
             }
             try
             {
@@ -167,8 +167,8 @@ namespace RALLATO.RENBELIA {
             catch (Exception ex)
 			{
 				Debug.Print(ex.ToString());
-				s_log.Error("HashFile parameter missing: using {0}", Path.Combine(System.IO.Path.GetTempPath(), @"RENBELIA\"));
-                sXMLFile = Path.Combine(System.IO.Path.GetTempPath(), @"RENBELIA\");
+				s_log.Error("HashFile parameter missing: using {0}", Path.Combine(Path.GetTempPath(), @"RENBELIA\"));
+                sXMLFile = Path.Combine(Path.GetTempPath(), @"RENBELIA\");
             }
 
 			try
@@ -185,8 +185,8 @@ namespace RALLATO.RENBELIA {
 			catch(Exception ex)
 			{
 				Debug.Print(ex.ToString());
-				s_log.Error("XMLCopy parameter missing: using {0}", Path.Combine(System.IO.Path.GetTempPath(), @"RENBELIA\"));
-				sXmlCopyDirectory = Path.Combine(System.IO.Path.GetTempPath(), @"RENBELIA\");
+				s_log.Error("XMLCopy parameter missing: using {0}", Path.Combine(Path.GetTempPath(), @"RENBELIA\"));
+				sXmlCopyDirectory = Path.Combine(Path.GetTempPath(), @"RENBELIA\");
 				sXmlCopyFile = Path.Combine(sXmlCopyDirectory, DateTime.Now.ToString("yyyy-MM-dd HHmmss") + " " + Guid.NewGuid().ToString() + ".xml");
 			}
             // The age limit for tracking files defaults to 30 days when the setting is missing or
@@ -451,7 +451,7 @@ namespace RALLATO.RENBELIA {
 
 			try
 			{
-				int iCurrent = System.DateTime.Now.Hour;
+				int iCurrent = DateTime.Now.Hour;
 
 				// If either bound is missing, the hour check is skipped and the job runs on every
 				// tick.
@@ -676,7 +676,7 @@ namespace RALLATO.RENBELIA {
 					GetFieldInt(SubQuery, "QTY", 0), 
 					GetFieldInt(oRow, "ADVER_CODE", 0), GetFieldMoney(SubQuery, "UNIT_PRC", 0), GetFieldInt(oRow, "ACCESSORY_AMOUNT", 0),
 					GetFieldInt(oRow, "WARRANTY_AMOUNT", 0), GetFieldInt(oRow, "CREDIT", 0),
-					GetFieldInt(oRow, "SQUARE_FEET", 0), System.DateTime.Now);
+					GetFieldInt(oRow, "SQUARE_FEET", 0), DateTime.Now);
                 // The counters only go up within the lifetime of this object.
                 postSuccess++;
                 return true;
@@ -704,7 +704,7 @@ namespace RALLATO.RENBELIA {
 					// The file's age is measured from its last write. With the default of 30, a
 					// file last written 31 days ago is deleted, and one written 29 days ago is
 					// kept.
-					if (File.GetLastWriteTime(file) < System.DateTime.Now.AddDays(-iDeleteHashDays))
+					if (File.GetLastWriteTime(file) < DateTime.Now.AddDays(-iDeleteHashDays))
 					{
 						try
 						{
@@ -818,7 +818,7 @@ namespace RALLATO.RENBELIA {
                     if (!File.Exists(Path.GetDirectoryName(sXMLFile)))
                     {
                         DirectoryInfo d = new DirectoryInfo(Path.GetPathRoot(sXMLFile));
-                        d.CreateSubdirectory(Path.GetDirectoryName(sXMLFile).ToString().Replace(Path.GetPathRoot(sXMLFile), ""));
+                        d.CreateSubdirectory(Path.GetDirectoryName(sXMLFile).Replace(Path.GetPathRoot(sXMLFile), ""));
                     }
                     s_log.Debug("CreateXML(DataRow oRow) Generating Base XML File [" + sXMLFile + "]");
                     xmlWriter = new XmlTextWriter(sXMLFile, null);
@@ -836,7 +836,7 @@ namespace RALLATO.RENBELIA {
                 xmldoc.XmlResolver = null;
                 xmldoc.Load(sXMLFile);
                 s_log.Debug("CreateXML(DataRow oRow) Loaded XML File [" + sXMLFile + "]");
-                if (!(xmldoc == null))
+                if (xmldoc != null)
                 {
                     xmlnode = xmldoc.DocumentElement;
                     xmlnodeFragment = xmldoc.CreateDocumentFragment();
@@ -898,8 +898,7 @@ namespace RALLATO.RENBELIA {
 			while (Query.Contains("@"))
 			{
 				string Token;
-				string sRegex = @"@.*@";
-				System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(sRegex);
+				System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(@"@.*@");
 				Token = regex.Match(Query).Value;
 				Query = Query.Replace(Token, GetCleanXmlData(GetFieldString(oRow, Token.Replace("@", ""))).Replace("'", "''"));
 			}
@@ -922,7 +921,7 @@ namespace RALLATO.RENBELIA {
                 // of an error.
                 sShowroom = oStores[GetCleanXmlData(GetFieldString(oRow, "SO_STORE_CD"))].ToString();
             }
-            catch (Exception ex)
+            catch
             {
                 sShowroom = "Unknown";
             }
@@ -1015,7 +1014,7 @@ namespace RALLATO.RENBELIA {
                 {
                     // The price is converted to an integer with halves rounded to even, so "10.50"
                     // becomes 10 and "11.50" becomes 12.
-                    Amount = System.Convert.ToInt32(Decimal.Parse(UnitPrice));
+                    Amount = Convert.ToInt32(Decimal.Parse(UnitPrice));
                 }
                 catch
                 {
@@ -1038,7 +1037,7 @@ namespace RALLATO.RENBELIA {
 						GetCleanXmlData(GetFieldString(oRow, "CITY")), GetCleanXmlData(GetFieldString(oRow, "STATE")), GetCleanXmlData(GetFieldString(oRow, "ZIP")),
 						GetCleanXmlData(GetFieldString(oRow, "COUNTRY")), GetCleanXmlData(GetFieldString(oRow, "EMAIL")), sCompany,
 						GetCleanXmlData(GetFieldString(oRow, "BIRTHDATE")), GetCleanXmlData(GetFieldString(oRow, "DEL_DOC_NUM")),
-						ItemSold, Advert, Amount, Acc, Warranty, Credit, Sqft, System.DateTime.Now);
+						ItemSold, Advert, Amount, Acc, Warranty, Credit, Sqft, DateTime.Now);
 				}
 				catch (Exception ex)
 				{

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.IO;
-using System.Diagnostics;
 using System.Configuration;
 
 namespace RALLATO.RENBELIA
@@ -18,7 +16,6 @@ namespace RALLATO.RENBELIA
         private string curFile = $"Hash-{DateTime.Now:yyyyMMdd}.txt";
 
         public HashManager()
-            : base()
         {
             InitHashDir();
         }
